@@ -25,7 +25,7 @@ namespace Applications.Mobile.BLL
                         new KeyValuePair<string, string>("data", err)
                     });
 
-                    var response = await wc.PostAsync("https://www.app-service.example/landing/appreport", postData);
+                    var response = await wc.PostAsync(Environment.Domain + "/landing/appreport", postData);
                     response.Content.ReadAsStringAsync();
                 }
             }

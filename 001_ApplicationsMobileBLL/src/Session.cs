@@ -30,9 +30,9 @@ namespace Applications.Mobile.BLL
         const string REFERER = "R";
 
         /// <summary>
-        /// The api url
+        /// The api url; APP_API_URL points it elsewhere
         /// </summary>
-        public const string API_URL = "https://www.service.example";
+        public static string API_URL => System.Environment.GetEnvironmentVariable("APP_API_URL") ?? "https://www.service.example";
 
         /// <summary>
         /// The current instance

@@ -7,7 +7,7 @@ using Android.Gms.Security;
 using Android.Runtime;
 using Xamarin.Forms;
 
-using Constants = Applications.Mobile.BLL.Constants;
+using Constants = Applications.Mobile.BLL.Instruction;
 using App = Applications.Mobile.BLL.App;
 using AndroidApp = Android.App.Application;
 using Firebase.Analytics;

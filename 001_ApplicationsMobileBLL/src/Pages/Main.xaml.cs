@@ -127,7 +127,7 @@ namespace Applications.Mobile.BLL.Pages
 
             var currentStart = DependencyService.Get<IEnvironement>().GetStart();
 
-            currentStart += (currentStart.Contains("?") ? "&" : "?") + "domain=" + System.Web.HttpUtility.UrlEncode("https://www.app-service.example");
+            currentStart += (currentStart.Contains("?") ? "&" : "?") + "domain=" + System.Web.HttpUtility.UrlEncode(Environment.Domain);
 
             if (Session.Instance.HasKey)
             {

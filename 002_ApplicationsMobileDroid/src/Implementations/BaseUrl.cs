@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.BaseUrl))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     public class BaseUrl : BLL.BaseUrl.IBaseUrl

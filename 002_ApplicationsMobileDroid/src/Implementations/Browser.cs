@@ -1,5 +1,7 @@
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.Browser))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     using AndroidX.Browser.CustomTabs;

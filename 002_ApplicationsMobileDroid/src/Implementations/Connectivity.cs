@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.Connectivity))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     using ModernHttpClient;
@@ -12,7 +14,7 @@ namespace Applications.Mobile.Droid.Implementations
             {
                 using (var client = new HttpClient(new NativeMessageHandler()))
                 {
-                    var requestMessage = new HttpRequestMessage(HttpMethod.Head, "https://google.com");
+                    var requestMessage = new HttpRequestMessage(HttpMethod.Head, Environment.GetEnvironmentVariable("APP_CONNECTIVITY_URL") ?? "https://google.com");
                     // Wait returns false after one second instead of throwing, so a slow or
                     // unanswered request still reports connected.
                     client.SendAsync(requestMessage).Wait(1000);

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.Environement))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     using BLL;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Android.Content;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.MailTo))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     class MailTo : BLL.Mailto.IMailTo

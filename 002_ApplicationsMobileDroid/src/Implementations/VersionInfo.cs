@@ -5,6 +5,8 @@ using Android.Content.PM;
 
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.VersionInfo))]
+
 namespace Applications.Mobile.Droid.Implementations
 {
     public class VersionInfo : BLL.IVersionInfo
