@@ -25,7 +25,7 @@ namespace Applications.Mobile.Droid
         ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     [Android.App.IntentFilter(
         new string[] { "android.intent.action.VIEW" },
-        DataScheme = "trackapp",
+        DataScheme = "belbera",
         Categories = new string[] { "android.intent.category.DEFAULT", "android.intent.category.BROWSABLE" })]
     public class MainActivity : Xamarin.Forms.Platform.Android.FormsApplicationActivity
     {
