@@ -83,14 +83,17 @@ namespace Applications.Mobile.Droid
 
         private void AndroidEnvironmentOnUnhandledException(object sender, RaiseThrowableEventArgs e)
         {
+            BLL.Error.Report(e.Exception);
         }
 
         private void TaskSchedulerOnUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
+            BLL.Error.Report(e.Exception);
         }
 
         private void CurrentDomainOnUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
+            BLL.Error.Report((Exception)e.ExceptionObject);
         }
 
         public override void OnBackPressed()
