@@ -83,7 +83,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { Multiple, SingleTask }
 
     [Flags]
     public enum ConfigChanges
