@@ -108,7 +108,7 @@ namespace Android.Content.PM
     {
         private static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
 
-        internal static XElement Manifest => XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
+        internal static readonly XElement Manifest = XElement.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"));
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => new PackageInfo
         {
