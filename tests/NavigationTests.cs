@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Net;
 using Applications.Mobile.BLL;
 using Applications.Mobile.BLL.Navigator;
@@ -20,7 +21,7 @@ namespace Applications.Mobile.Tests
         {
             var id = SignIn();
 
-            Assert.Contains($"\"UserId\":\"{id}\"", WaitFor("\"DisplayName\":\"Ann Lee\""));
+            Assert.Contains($"%22UserId%22%3A%22{id}%22", WaitFor("%22DisplayName%22%3A%22Ann%20Lee%22"));
         }
 
         [Fact]
@@ -55,11 +56,20 @@ namespace Applications.Mobile.Tests
         }
 
         [Fact]
-        public void MapOpensTheMapWithThatCenter()
+        public void MapOpensTheMapWithThatCenterOnAPhoneOfAnyLanguage()
         {
-            Tap("belbera://map?lat=1.5&long=east");
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
 
-            WaitFor("In-app browser opens https://www.google.com/maps/@?api=1&map_action=map&center=1.5,0");
+            try
+            {
+                Tap("belbera://map?lat=1.5&long=east");
+
+                WaitFor("In-app browser opens https://www.google.com/maps/@?api=1&map_action=map&center=1.5,0");
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using Applications.Mobile.BLL;
 using Xunit;
@@ -17,6 +18,14 @@ namespace Applications.Mobile.Tests
             Assert.Equal("a@b.example", parts["email"]);
             Assert.Equal("a b", parts["note"]);
             Assert.Equal("1", parts["x"]);
+        }
+
+        [Fact]
+        public void ParseQueryStringSkipsAPartWithoutANameAndKeepsTheLastOfARepeatedName()
+        {
+            var parts = HttpUtility.ParseQueryString("?start=a&flag&start=b&");
+
+            Assert.Equal(new Dictionary<string, string> { ["start"] = "b" }, parts);
         }
 
         [Theory]

@@ -17,7 +17,7 @@ namespace Applications.Mobile.Tests
         }
 
         private string Call(string type, string target = null, string callback = "show") =>
-            $"belbera://hello?target={Uri.EscapeDataString(target ?? Domain + "/api/hello")}&type={type}&data=a%3D1&callback={callback}";
+            $"belbera://hello?target={Uri.EscapeDataString(target ?? Domain + "/api/hello")}{(type == null ? "" : "&type=" + type)}&data=a%3D1&callback={callback}";
 
         [Fact]
         public void SessionCheckRefreshesAKnownUser()
@@ -28,7 +28,7 @@ namespace Applications.Mobile.Tests
 
             Start("internal.html?start=outbox");
 
-            Assert.Contains("Ann Lee", WaitFor("internal.html?start=start&session="));
+            Assert.Contains("Ann%20Lee", WaitFor("internal.html?start=start&session="));
         }
 
         [Fact]
@@ -55,6 +55,7 @@ namespace Applications.Mobile.Tests
         }
 
         [Theory]
+        [InlineData(null, null)]
         [InlineData("get", null)]
         [InlineData("post", "a=1")]
         public void ServiceCallHandsTheAnswerToTheCallback(string type, string data)
@@ -91,14 +92,16 @@ namespace Applications.Mobile.Tests
             WaitFor("external.html?start=expired");
         }
 
-        [Fact]
-        public void UnpaidPurchaseFails()
+        [Theory]
+        [InlineData("belbera://iap?id=P")]
+        [InlineData("belbera://iap")]
+        public void UnpaidPurchaseFails(string link)
         {
             var id = SignIn();
             var failed = new ManualResetEventSlim();
             MessagingCenter.Subscribe<object, object>(this, Instruction.IAPFail, (sender, err) => failed.Set());
 
-            Tap("belbera://iap?id=P");
+            Tap(link);
 
             Assert.True(failed.Wait(TimeSpan.FromSeconds(15)));
             MessagingCenter.Unsubscribe<object, object>(this, Instruction.IAPFail);
@@ -131,9 +134,9 @@ namespace Applications.Mobile.Tests
         {
             var id = SignIn();
 
-            Tap("belbera://map?long=1");
+            Tap("belbera://signup");
 
-            WaitFor($"Service gets the error report Android - {id}: The given key 'lat' was not present");
+            WaitFor($"Service gets the error report Android - {id}: The given key 'provider' was not present");
         }
     }
 }

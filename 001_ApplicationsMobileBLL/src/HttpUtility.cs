@@ -123,7 +123,10 @@ namespace Applications.Mobile.BLL
 
                 string value = WebUtility.UrlDecode(decoded.Substring(valuePos, valueEnd - valuePos));
 
-                result.Add(name, value);
+                if (name != null)
+                {
+                    result[name] = value;
+                }
                 if (namePos == -1)
                 {
                     break;

@@ -61,7 +61,7 @@ namespace Applications.Mobile.BLL
         
         public string ToSafeUrl()
         {
-            return JsonConvert.SerializeObject(this);
+            return Uri.EscapeDataString(JsonConvert.SerializeObject(this));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Applications.Mobile.BLL.Navigator
 
             var billing = new Billing();
 
-            await billing.PurchaseItem(queryParts["id"], null);
+            await billing.PurchaseItem(queryParts.ContainsKey("id") ? queryParts["id"] : null, null);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 
 namespace Applications.Mobile.BLL.Navigator
@@ -16,10 +17,10 @@ namespace Applications.Mobile.BLL.Navigator
             double lat = 0;
             double lng = 0;
 
-            double.TryParse(queryParts["lat"], out lat);
-            double.TryParse(queryParts["long"], out lng);
+            double.TryParse(queryParts.ContainsKey("lat") ? queryParts["lat"] : null, NumberStyles.Float, CultureInfo.InvariantCulture, out lat);
+            double.TryParse(queryParts.ContainsKey("long") ? queryParts["long"] : null, NumberStyles.Float, CultureInfo.InvariantCulture, out lng);
 
-            var googleUrl = $"https://www.google.com/maps/@?api=1&map_action=map&center={lat},{lng}";
+            var googleUrl = FormattableString.Invariant($"https://www.google.com/maps/@?api=1&map_action=map&center={lat},{lng}");
 
             MessagingCenter.Send<object, string>(Application.Current, Instruction.ExternalBrowserOpen, googleUrl);
         }

@@ -34,7 +34,7 @@ namespace Applications.Mobile.BLL.Navigator
                 var queryParts = HttpUtility.ParseQueryString(uri.Query);
 
                 var target =  queryParts["target"];
-                var type = queryParts["type"] == "post" ? "post" : "get";
+                var type = queryParts.ContainsKey("type") && queryParts["type"] == "post" ? "post" : "get";
                 var data = queryParts.ContainsKey("data") ? queryParts["data"] : "";
 
                 var callback = queryParts["callback"];

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using Xamarin.Forms;
 
@@ -20,8 +21,7 @@ namespace Applications.Mobile.BLL.Navigator
                 Uri(
                     Environment.Domain +
                     $"/Login/{queryParts["provider"]}?selectAccount=true&redirect=belbera%3A%2F%2F%5BuserId%5D%3Fstart%3D%5Btarget%5D%26expired%3D%5Bexp%5D%26trial%3D%5Btrial%5D%26display%3D%5Bdisplay%5D%26email%3D%5Bemail%5D&source={Device.RuntimePlatform}App&errorRedirect=belbera://0&referer=" +
-                    WebUtility.UrlEncode(Session.Instance.Referer) + "&timezone=" + offset.Hours +
-                    (offset.Minutes == 30 ? ".5" : string.Empty));
+                    WebUtility.UrlEncode(Session.Instance.Referer) + "&timezone=" + offset.TotalHours.ToString(CultureInfo.InvariantCulture));
 
             MessagingCenter.Send<object, string>(Application.Current, Instruction.ExternalBrowserOpen, target.ToString());
         }
