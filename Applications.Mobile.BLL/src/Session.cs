@@ -127,7 +127,7 @@ namespace Applications.Mobile.BLL
             {
                 // The old value is removed first because Add throws on a duplicate key.
                 if ( Application.Current.Properties.ContainsKey( REFERER ) )
-                    Application.Current.Properties.Remove( "R" );
+                    Application.Current.Properties.Remove( REFERER );
                 
                 Application.Current.Properties.Add( REFERER, value );
                 Application.Current.SavePropertiesAsync();
@@ -248,7 +248,7 @@ namespace Applications.Mobile.BLL
                     // This runs on every path inside the HasKey branch, including the early
                     // returns. A null descriptor tells listeners the check failed. Nothing is sent
                     // when no key is stored.
-                    MessagingCenter.Send<object, UserDescriptor>(Application.Current, "ExternalReturn", descriptor );
+                    MessagingCenter.Send<object, UserDescriptor>(Application.Current, Instruction.ExternalBrowserReturn, descriptor );
                 }
             }
         }

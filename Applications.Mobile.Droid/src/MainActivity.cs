@@ -49,14 +49,14 @@ namespace Applications.Mobile.Droid
             if (authority == "0")
             {
                 // отмена любой авторизации
-                MessagingCenter.Send<object, String>(Xamarin.Forms.Application.Current, "OauthCancel", null);
+                MessagingCenter.Send<object, String>(Xamarin.Forms.Application.Current, Constants.OauthCancel, null);
             }
             else
             {
                 // авторизация вернулась
                 var ud = new BLL.UserDescriptor();
                 ud.Init(authority, query);
-                MessagingCenter.Send<object, BLL.UserDescriptor>(Xamarin.Forms.Application.Current, "ExternalReturn", ud);
+                MessagingCenter.Send<object, BLL.UserDescriptor>(Xamarin.Forms.Application.Current, Constants.ExternalBrowserReturn, ud);
             }
         }
 
@@ -70,7 +70,7 @@ namespace Applications.Mobile.Droid
 
             RequestWindowFeature(Android.Views.WindowFeatures.NoTitle);
 
-            if((int)Build.VERSION.SdkInt < 21)  
+            if(Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)  
                 ProviderInstaller.InstallIfNeeded(AndroidApp.Context);
 
 
