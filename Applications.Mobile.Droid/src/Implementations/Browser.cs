@@ -1,5 +1,3 @@
-using Xamarin.Forms;
-
 [assembly: Xamarin.Forms.Dependency(typeof(Applications.Mobile.Droid.Implementations.Browser))]
 
 namespace Applications.Mobile.Droid.Implementations
